@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIClickEffect : MonoBehaviour
+{
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Game.GameEvent
+{
+    public class GameObjectEventListener : GameEventListener<GameObject>
+    {
+    }
+}
