@@ -88,7 +88,7 @@ public static class GameScene
         clickEffect.AddComponent<Renderer>();
         Engine.Prefab(clickEffect);
 
-        var player = new GameObject("Player") { tag = "Player" };
+        var player = new GameObject("Player") { tag = "Player", layer = LayerMask.NameToLayer("Player") };
         player.transform.position = new Vector3(0, -3);
         var playerCollider = player.AddComponent<Collider2D>();
         playerCollider.isTrigger = true;

@@ -1,60 +1,59 @@
 // Stand-in for the Unity engine's UnityEngine.Events (not Unity's code): events that call their listeners.
 using System.Collections.Generic;
 
-namespace UnityEngine.Events
+namespace UnityEngine.Events;
+
+public delegate void UnityAction();
+
+public delegate void UnityAction<T0>(T0 arg0);
+
+public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+public abstract class UnityEventBase
 {
-    public delegate void UnityAction();
+}
 
-    public delegate void UnityAction<T0>(T0 arg0);
+public class UnityEvent : UnityEventBase
+{
+    readonly List<UnityAction> calls = new List<UnityAction>();
 
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public void AddListener(UnityAction call) => calls.Add(call);
 
-    public abstract class UnityEventBase
+    public void Invoke()
     {
-    }
-
-    public class UnityEvent : UnityEventBase
-    {
-        readonly List<UnityAction> calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => calls.Add(call);
-
-        public void Invoke()
+        foreach (var call in calls.ToArray())
         {
-            foreach (var call in calls.ToArray())
-            {
-                call();
-            }
+            call();
         }
     }
+}
 
-    public class UnityEvent<T0> : UnityEventBase
+public class UnityEvent<T0> : UnityEventBase
+{
+    readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+
+    public void AddListener(UnityAction<T0> call) => calls.Add(call);
+
+    public void Invoke(T0 arg0)
     {
-        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) => calls.Add(call);
-
-        public void Invoke(T0 arg0)
+        foreach (var call in calls.ToArray())
         {
-            foreach (var call in calls.ToArray())
-            {
-                call(arg0);
-            }
+            call(arg0);
         }
     }
+}
 
-    public class UnityEvent<T0, T1> : UnityEventBase
+public class UnityEvent<T0, T1> : UnityEventBase
+{
+    readonly List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
+
+    public void AddListener(UnityAction<T0, T1> call) => calls.Add(call);
+
+    public void Invoke(T0 arg0, T1 arg1)
     {
-        readonly List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
-
-        public void AddListener(UnityAction<T0, T1> call) => calls.Add(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
+        foreach (var call in calls.ToArray())
         {
-            foreach (var call in calls.ToArray())
-            {
-                call(arg0, arg1);
-            }
+            call(arg0, arg1);
         }
     }
 }
