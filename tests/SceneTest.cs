@@ -17,6 +17,8 @@ public abstract class SceneTest : IDisposable
     {
         Console.SetOut(log);
         UnityEngine.Random.InitState(1);
+        Input.SetMouseButton(0, false);
+        Input.SetMouseButton(1, false);
         GameScene.Open();
     }
 
@@ -47,6 +49,16 @@ public abstract class SceneTest : IDisposable
     {
         GameScene.Click("Rule");
         GameScene.Click("Start");
+    }
+
+    /// <summary>Turns every human pure and runs until the end screen.</summary>
+    protected static void EndWith(float value)
+    {
+        foreach (var human in UnityEngine.Object.FindObjectsOfType<HumanData>())
+        {
+            human.GetComponent<ColorValue>().value = value;
+        }
+        Engine.Run(1.1f);
     }
 
     protected static ColorBall Ball(string spawner, float x, float y, float value)
