@@ -45,6 +45,7 @@ public class HumanTests : SceneTest
         var start = Positions();
         Engine.Run(5);
         Assert.NotEqual(start, Positions());
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<HumanVisual>(), visual => (visual.transform.rotation * Vector3.forward).z < 0);
 
         Input.PressKey(KeyCode.Escape);
         Engine.Frame();

@@ -84,7 +84,7 @@ public class PlayerTests : SceneTest
         Throw(human.transform.position);
         Engine.Run(0.3f);
         Assert.False(ball);
-        Assert.Equal(0.41f, human.GetComponent<ColorValue>().value, 3);
+        Assert.Equal(0.41f, Get<Renderer>("Human 4/Visual").material.GetFloat("_ColorValue"), 3);
         Assert.Equal("Absorb", Get<Animator>("Human 4/Visual").lastTrigger);
     }
 
