@@ -98,7 +98,7 @@ public static class Engine
     {
         foreach (var behaviour in Behaviours())
         {
-            if (!behaviour.destroyed && behaviour.enabled && behaviour.gameObject.activeInHierarchy)
+            if (behaviour.started && !behaviour.destroyed && behaviour.enabled && behaviour.gameObject.activeInHierarchy)
             {
                 Call(behaviour, message);
             }
@@ -305,6 +305,8 @@ public sealed class Coroutine
 
     float waitUntil;
 
+    int frame;
+
     internal bool done;
 
     internal Coroutine(IEnumerator routine)
@@ -314,7 +316,7 @@ public sealed class Coroutine
 
     internal void Resume()
     {
-        if (done || (waitFor is Coroutine other && !other.done) || (waitFor is AsyncOperation operation && !operation.isDone)
+        if (done || frame == Time.frameCount || (waitFor is Coroutine other && !other.done) || (waitFor is AsyncOperation operation && !operation.isDone)
             || (waitFor is WaitForSeconds && Time.time < waitUntil))
         {
             return;
@@ -324,6 +326,7 @@ public sealed class Coroutine
 
     internal void Step()
     {
+        frame = Time.frameCount;
         while (stack.Count > 0)
         {
             var routine = stack.Peek();

@@ -17,13 +17,7 @@ public class Object
 
     internal bool destroyed;
 
-    string objectName;
-
-    public virtual string name
-    {
-        get => objectName;
-        set => objectName = value;
-    }
+    public virtual string name { get; set; }
 
     public HideFlags hideFlags;
 

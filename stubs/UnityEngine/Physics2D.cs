@@ -41,8 +41,6 @@ public struct RaycastHit2D
 {
     public Collider2D collider;
 
-    public Vector2 point;
-
     public float distance;
 
     public static implicit operator bool(RaycastHit2D hit)
@@ -148,7 +146,7 @@ public static class Physics2D
             float t = toCenter.sqrMagnitude <= r2 ? 0 : along - Mathf.Sqrt(r2 - across);
             if (t >= 0 && t <= distance && t < hit.distance)
             {
-                hit = new RaycastHit2D { collider = collider, distance = t, point = origin + direction * t };
+                hit = new RaycastHit2D { collider = collider, distance = t };
             }
         }
         return hit.collider != null ? hit : default;

@@ -123,16 +123,13 @@ public static class Gizmos
 public enum KeyCode
 {
     None,
-    Return,
     Escape,
-    Space,
 }
 
 [Flags]
 public enum HideFlags
 {
     None = 0,
-    HideInHierarchy = 1,
     HideInInspector = 2,
 }
 
