@@ -100,9 +100,14 @@ public static class Physics2D
             .Where(c => c.enabled).ToList();
     }
 
+    static IEnumerable<Collider2D> Colliders(int layerMask)
+    {
+        return Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0);
+    }
+
     static IEnumerable<Collider2D> Overlap(Vector2 point, float radius, int layerMask, bool useTriggers = true)
     {
-        return Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && (useTriggers || !c.isTrigger) && c.Overlaps(point, radius));
+        return Colliders(layerMask).Where(c => (useTriggers || !c.isTrigger) && c.Overlaps(point, radius));
     }
 
     public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
@@ -130,9 +135,9 @@ public static class Physics2D
 
     public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
     {
-        var hit = new RaycastHit2D { distance = float.MaxValue };
+        var hit = new RaycastHit2D { distance = distance };
         direction = direction.normalized;
-        foreach (var collider in Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
+        foreach (var collider in Colliders(layerMask))
         {
             // The nearest t >= 0 where |origin + t * direction - center| = radius; 0 when the ray starts inside.
             var toCenter = collider.center - origin;
@@ -144,12 +149,12 @@ public static class Physics2D
                 continue;
             }
             float t = toCenter.sqrMagnitude <= r2 ? 0 : along - Mathf.Sqrt(r2 - across);
-            if (t >= 0 && t <= distance && t < hit.distance)
+            if (t >= 0 && t <= hit.distance)
             {
                 hit = new RaycastHit2D { collider = collider, distance = t };
             }
         }
-        return hit.collider != null ? hit : default;
+        return hit;
     }
 
     internal static void Step(float deltaTime)
