@@ -141,10 +141,10 @@ public static class GameScene
             Set(sight, "filterLayer", (LayerMask)sightMask);
         }
 
-        var balls = new GameObject("Balls").AddComponent<Randomball>();
+        var balls = new GameObject("Balls").AddComponent<RandomBall>();
         balls.ballPrefab = BallPrefab<ColorBall>("Ball");
         balls.createTime = 1;
-        var bombs = new GameObject("Bombs").AddComponent<Randomball>();
+        var bombs = new GameObject("Bombs").AddComponent<RandomBall>();
         bombs.ballPrefab = BallPrefab<CollorBomb>("Bomb");
         bombs.createTime = 5;
         foreach (var spawner in new[] { balls, bombs })

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Randomball : MonoBehaviour
+public class RandomBall : MonoBehaviour
 {
     public ColorBall ballPrefab;
     public float x_left;   // границы зон генерации по X

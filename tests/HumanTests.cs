@@ -24,9 +24,9 @@ public class HumanTests : SceneTest
     public void BallsSpawnInTheZoneColouredByXAndGoAfterTheirTimer()
     {
         Engine.Run(1.1f);
-        var balls = Get<Randomball>("Balls").GetComponentsInChildren<ColorBall>();
+        var balls = Get<RandomBall>("Balls").GetComponentsInChildren<ColorBall>();
         Assert.Equal(2, balls.Length);
-        Assert.Single(Get<Randomball>("Bombs").GetComponentsInChildren<CollorBomb>());
+        Assert.Single(Get<RandomBall>("Bombs").GetComponentsInChildren<CollorBomb>());
         foreach (var ball in balls)
         {
             var position = ball.transform.position;

@@ -63,7 +63,7 @@ public abstract class SceneTest : IDisposable
 
     protected static ColorBall Ball(string spawner, float x, float y, float value)
     {
-        var spawn = Get<Randomball>(spawner);
+        var spawn = Get<RandomBall>(spawner);
         spawn.CreatBall();
         var ball = spawn.GetComponentsInChildren<ColorBall>().Last();
         ball.transform.position = new Vector3(x, y);
