@@ -27,7 +27,7 @@ public class HumanAnimator : MonoBehaviour
 
     private void OnDamaged(GameObject fromTarget)
     {
-        PlayerDamage();
+        PlayDamage();
     }
 
     public void PlayPickup()
@@ -45,7 +45,7 @@ public class HumanAnimator : MonoBehaviour
         animator.SetTrigger("Attack");
     }
 
-    public void PlayerDamage()
+    public void PlayDamage()
     {
         animator.SetTrigger("Damage");
     }
