@@ -4,7 +4,7 @@ public class CollorBomb : ColorBall
 {
     public float radius = 3;
 
-    public override void Apply(ColorValue t, bool disalbe = true)
+    public override void Apply(ColorValue t, bool disableBall = true)
     {
         var collects = Physics2D.OverlapCircleAll(transform.position, radius);
         foreach (var collect in collects)

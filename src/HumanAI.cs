@@ -43,11 +43,11 @@ public class HumanAI : MonoBehaviour
 
         moveForward = gameObject.AddComponent<MoveForward>();
         moveForward.dirTransform = dirTransform;
-        moveForward.hideFlags = HideFlags.HideInInspector | HideFlags.HideInInspector;
+        moveForward.hideFlags = HideFlags.HideInInspector;
 
         lookAround = gameObject.AddComponent<LookAround>();
         lookAround.dirTransform = dirTransform;
-        lookAround.hideFlags = HideFlags.HideInInspector | HideFlags.HideInInspector;
+        lookAround.hideFlags = HideFlags.HideInInspector;
 
         sights = gameObject.GetComponentsInChildren<Sight>();
         foreach (var sight in sights)
